@@ -545,9 +545,9 @@ public class InGameNotifier : MonoBehaviour
         for (int i = 0; i < AICars.Length; i++)
         {
             // Gets Closest AI in front of player.
-            if (AICars[i].lane == lane)
+            if (AICars[i].lane == lane && AICars[i].transform.position.z > CurrentCar.transform.position.z)
             {
-                // The closest car is the one with the smallest z difference in the player's lane.
+                // The closest car is the one ahead with the smallest z difference in the player's lane.
                 // Only a car within 20 units is asked to change lane.
                 if (AICars[i].transform.position.z - CurrentCar.transform.position.z < storedDist)
                 {

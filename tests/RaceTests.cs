@@ -281,4 +281,22 @@ public class RaceTests
         n.onAdsPurchaseNo();
         Assert.Equal(0f, n.popupAds.alpha);
     }
+
+    [Fact]
+    public void HornMovesTheClosestCarAheadWithin20OutOfTheWay()
+    {
+        var n = RaceScene.Load((3, -3f), (3, 10f)).notifier;
+        n.OnHornPress();
+
+        Assert.True(n.hornAudio.isPlaying);
+        Assert.Equal(3, n.AICars[0].lane);
+        Assert.Equal(1.107f, n.AICars[0].transform.position.x);
+        Assert.Equal(4, n.AICars[1].lane);
+        Assert.Equal(3.021f, n.AICars[1].transform.position.x);
+
+        n = RaceScene.Load((3, -3f), (3, 25f)).notifier;
+        n.OnHornPress();
+        Assert.Equal(3, n.AICars[0].lane);
+        Assert.Equal(3, n.AICars[1].lane);
+    }
 }
