@@ -359,8 +359,6 @@ public class InGameNotifier : MonoBehaviour
 
     void LateUpdate()
     {
-        UpdateGUI();
-
         // The stopwatch starts when velo reaches MaxSpeed and adds the streak to elapsedTime only
         // when velo drops below it. For example, reaching top speed at 10 s and falling off at
         // 13.5 s adds 3.5 s.
@@ -368,6 +366,7 @@ public class InGameNotifier : MonoBehaviour
         {
             isFast = true;
             timeStart = Time.time;
+            InvokeRepeating("showLabel", 0f, 2.5f);
         }
 
         else if(CurrentCar.velo < CurrentCar.MaxSpeed && isFast == true)
@@ -380,11 +379,13 @@ public class InGameNotifier : MonoBehaviour
 
         if (isFast == true)
         {
-            InvokeRepeating("showLabel", 0f, 2.5f);
             timeEnd = Time.time;
             // This label shows only the current streak, not the running total in elapsedTime.
             topSpeedLabel.text = (timeEnd - timeStart).ToString("00.0") + "s";
         }
+
+        // The summary is built after the stopwatch, so a streak that ends as the car is destroyed is paid.
+        UpdateGUI();
     }
 
     public void UpdateGUI()

@@ -95,6 +95,10 @@ public class RaceTests
 
         Assert.Equal("01.0s", n.topSpeedLabel.text);
         Assert.Equal("forward", n.labelTween.lastPlayed);
+        // One repeat a streak replays the label every 2.5 s, not every frame.
+        n.labelTween.lastPlayed = "none";
+        scene.Frames(60);
+        Assert.Equal("none", n.labelTween.lastPlayed);
 
         Input.SetAxis("Vertical", -1);
         scene.Frames(150);
@@ -102,8 +106,18 @@ public class RaceTests
 
         Destroy(car);
         scene.Frames(1);
-        Assert.Equal("01.0 s", n.totalSpeed.text);
-        Assert.Equal("10", n.totalSpeedMoney.text);
+        Assert.Equal("02.0 s", n.totalSpeed.text);
+        Assert.Equal("20", n.totalSpeedMoney.text);
+
+        // A streak that the crash ends is paid too.
+        Input.SetAxis("Vertical", 0);
+        scene = RaceScene.Load();
+        car = scene.notifier.PlayerCars[2];
+        DriveUntil(scene, () => car.velo >= car.MaxSpeed);
+        scene.Frames(59);
+        Destroy(car);
+        scene.Frames(1);
+        Assert.Equal("01.0 s", scene.notifier.totalSpeed.text);
     }
 
     [Fact]
