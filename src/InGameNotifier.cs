@@ -589,6 +589,8 @@ public class InGameNotifier : MonoBehaviour
     public void PopupYesClick()
     {
         AudioListener.volume = 1;
+        // Time.timeScale is global and is still 0 from the pause; the menu and the next race would stay frozen.
+        Time.timeScale = 1;
         Application.LoadLevel(0);
     }
 

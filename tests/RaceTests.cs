@@ -275,6 +275,7 @@ public class RaceTests
         n.PopupYesClick();
         Assert.Equal(0, Application.requestedLevel);
         Assert.Equal(1f, AudioListener.volume);
+        Assert.Equal(1f, Time.timeScale);
         n.OnGameOverScreenRaceClick();
         Assert.Equal(1, Application.requestedLevel);
         Assert.Equal(0f, n.GameOverScreen.alpha);
