@@ -55,7 +55,7 @@ public class InGameNotifier : MonoBehaviour
 
     public UILabel overtakeLabel;
     public UIPlayTween labelTween2;
-    private int tempLane2;
+    private int playerLane;
     private int overTakeCount;
     private bool isFast;
     private float timeStart;
@@ -239,26 +239,26 @@ public class InGameNotifier : MonoBehaviour
     {
         if(CurrentCar.transform.position.x > -3.7723f && CurrentCar.transform.position.x < -2.2696f)
         {
-            tempLane2 = 1;
+            playerLane = 1;
         }
         else if(CurrentCar.transform.position.x > -2.0485f && CurrentCar.transform.position.x < -0.165f)
         {
-            tempLane2 = 2;
+            playerLane = 2;
         }
         else if (CurrentCar.transform.position.x > 0.165f && CurrentCar.transform.position.x < 2.0485f)
         {
-            tempLane2 = 3;
+            playerLane = 3;
         }
         else if (CurrentCar.transform.position.x > 2.2696f && CurrentCar.transform.position.x < 3.7723f)
         {
-            tempLane2 = 4;
+            playerLane = 4;
         }
         else
-            tempLane2 = 0;
+            playerLane = 0;
 
         for (int i = 0; i < AICars.Length; i++)
         {
-            if (tempLane2 == 1)
+            if (playerLane == 1)
             {
                 if (AICars[i].lane == 2)
                 {
@@ -282,7 +282,7 @@ public class InGameNotifier : MonoBehaviour
                     }
                 }
             }
-            if (tempLane2 == 2)
+            if (playerLane == 2)
             {
                 if (AICars[i].lane == 3)
                 {
@@ -304,7 +304,7 @@ public class InGameNotifier : MonoBehaviour
                     }
                 }
             }
-            if (tempLane2 == 3)
+            if (playerLane == 3)
             {
                 if (AICars[i].lane == 4)
                 {
