@@ -418,9 +418,6 @@ public class InGameNotifier : MonoBehaviour
             
             StartCoroutine(ShowVideoInGameOver());
 
-            // [GAMEOVER - PARSE SCORE]
-            float current = System.Convert.ToInt32(float.Parse(score.text));
-
             pause.enabled = false;
             cameraButton.enabled = false;
 
